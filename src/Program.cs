@@ -20,11 +20,11 @@ namespace Complete_Sprite {
             string output = "";
             // The palette is rebuilt for each folder, so each header carries its own palette.
             _palette = new List<string>();
-            foreach (var fullpath in Directory.GetFiles(Directory.GetCurrentDirectory() + "\\" + folder)) {
-                string[] parts = fullpath.Split('\\');
+            foreach (var fullpath in Directory.GetFiles(Directory.GetCurrentDirectory() + Path.DirectorySeparatorChar + folder)) {
+                string[] parts = fullpath.Split(Path.DirectorySeparatorChar);
                 string file = parts.Select(part => part).Last();
 
-                Bitmap image = new Bitmap(Directory.GetCurrentDirectory() + "\\" + folder + "\\" + file);
+                Bitmap image = new Bitmap(Directory.GetCurrentDirectory() + Path.DirectorySeparatorChar + folder + Path.DirectorySeparatorChar + file);
 
                 // An image holding exactly one tile is output as a flat [64] array instead of
                 // [n][64].
