@@ -9,8 +9,8 @@ namespace Complete_Sprite {
 
         static readonly Color Magenta = Color.FromArgb(255, 0, 255);
 
-        // Draws each image with colour(x, y), saves it as PNG under the folder's sub-folder,
-        // runs Main there as a user would and returns objects.h and tiles.h.
+        // Saves one image in Objects/ and one in Tiles/ of a fresh folder, runs Main there as a
+        // user would and returns objects.h and tiles.h.
         static string[] Run() {
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             // 17x17: four tiles, red, magenta / green, red, and a blue margin past the last whole 8.
