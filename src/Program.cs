@@ -21,8 +21,7 @@ namespace Complete_Sprite {
             // The palette is rebuilt for each folder, so each header carries its own palette.
             _palette = new List<string>();
             foreach (var fullpath in Directory.GetFiles(Directory.GetCurrentDirectory() + Path.DirectorySeparatorChar + folder)) {
-                string[] parts = fullpath.Split(Path.DirectorySeparatorChar);
-                string file = parts.Select(part => part).Last();
+                string file = fullpath.Split(Path.DirectorySeparatorChar).Last();
 
                 Bitmap image = new Bitmap(Directory.GetCurrentDirectory() + Path.DirectorySeparatorChar + folder + Path.DirectorySeparatorChar + file);
 
@@ -92,8 +91,7 @@ namespace Complete_Sprite {
             //make first always lowercase
             f = f[0].ToString().ToLower() + f.Substring(1);
             //strip the extension
-            string[] p = f.Split('.');
-            f = p.Select(parts => parts).First();
+            f = f.Split('.').First();
 
             return "_" + f;
         }
