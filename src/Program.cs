@@ -31,16 +31,16 @@ namespace Complete_Sprite {
 
                 output += ("\n\nuint8_t " + ToSpriteName(file) + "Tile" + (!isSingle ? "[" + (image.Width / 8 * (image.Height / 8)) + "]" : "") + "[64] =\n{\n");
 
-                // x walks tile rows and y walks tile columns, so tiles are output row by row.
+                // Tiles are output row by row.
                 // Pixels past the last full 8-pixel multiple are dropped.
-                for (var x = 0; x < image.Height / 8; x++) {
-                    for (var y = 0; y < image.Width / 8; y++) {
+                for (var row = 0; row < image.Height / 8; row++) {
+                    for (var column = 0; column < image.Width / 8; column++) {
                         if (!isSingle)
                             output += ("\t{\n");
 
-                        for (var tileY = x * 8; tileY < x * 8 + 8; tileY++) {
+                        for (var tileY = row * 8; tileY < row * 8 + 8; tileY++) {
                             output += (!isSingle ? "\t" : "") + "\t";
-                            for (var tileX = y * 8; tileX < y * 8 + 8; tileX++) {
+                            for (var tileX = column * 8; tileX < column * 8 + 8; tileX++) {
                                 if (image.GetPixel(tileX, tileY) != Color.FromArgb(255, 255, 0, 255)) {
                                     // MAKE SURE the color is in our palette
                                     if (!_palette.Contains(ColorToHex(image.GetPixel(tileX, tileY))))
